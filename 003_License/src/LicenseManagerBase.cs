@@ -1,0 +1,9 @@
+/// <summary>
+/// Not sealed, so LicenseManager can derive from it.
+/// </summary>
+public class LicenseManagerBase
+{
+    public LicenseManagerBase()
+    {
+    }
+}
