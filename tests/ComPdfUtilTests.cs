@@ -63,7 +63,7 @@ public class ComPdfUtilTests
 	public void PrintFileSendsTheDocumentToTheQueue()
 	{
 		var input = Helpers.MakePdf("Printed by lp");
-		var printed = Helpers.Printed(() => Assert.True(util.PrintFile(input, "CysaVoPDF")));
+		var printed = Helpers.Printed(() => Assert.True(util.PrintFile(input, "CysaVoPDF"))).Single();
 		Assert.True(util.WaitForFile(printed, 10000));
 		Assert.Contains("Printed by lp", Helpers.Text(printed));
 		Assert.False(util.WaitForFile(Helpers.Temp(".pdf"), 300));
@@ -73,7 +73,7 @@ public class ComPdfUtilTests
 	public void PrintPdfPrintsThePagesAsked()
 	{
 		var input = Helpers.MakePdf("One", "Two", "Three");
-		var printed = Helpers.Printed(() => util.PrintPdf(input, "specific", "CysaVoPDF", "CysaVoPDF", false, 8, "Rendered", 72, true, 2, 3, 60000));
+		var printed = Helpers.Printed(() => util.PrintPdf(input, "specific", "CysaVoPDF", "CysaVoPDF", false, 8, "Rendered", 72, true, 2, 3, 60000)).Single();
 		Assert.True(util.WaitForFile(printed, 10000));
 		Assert.Equal(2, Helpers.PageCount(printed));
 		Assert.DoesNotMatch("0\\.00000\\s+0\\.00000\\s+0\\.00000\\s+0\\.00000", Helpers.Run("gs", "-q -o - -sDEVICE=inkcov " + printed));

@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 
+// Print jobs are told apart by what appears in cups-pdf's folder, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Test PDFs written and read back by Ghostscript, and jobs caught in cups-pdf's output.
 /// </summary>
@@ -49,9 +52,9 @@ static class Helpers
 	}
 
 	/// <summary>
-	/// Runs print and gives the PDF that cups-pdf writes for it, once its queue is empty.
+	/// Runs print and gives the PDFs that cups-pdf writes for its jobs, once the queue is empty.
 	/// </summary>
-	public static string Printed(Action print)
+	public static string[] Printed(Action print, int jobs = 1)
 	{
 		Directory.CreateDirectory(PrintedFolder);
 		var before = Directory.GetFiles(PrintedFolder);
@@ -59,9 +62,9 @@ static class Helpers
 		for (var i = 0; i < 600; i++)
 		{
 			var added = Directory.GetFiles(PrintedFolder).Except(before).ToArray();
-			if (added.Length > 0 && Run("lpstat", "-o").Trim() == "")
+			if (added.Length >= jobs && Run("lpstat", "-o").Trim() == "")
 			{
-				return added.Single();
+				return added;
 			}
 			Thread.Sleep(100);
 		}

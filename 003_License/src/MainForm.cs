@@ -41,6 +41,21 @@ public sealed partial class MainForm : System.Windows.Forms.Form
         _licenseManager = new LicenseManager();
     }
 
+    private void FindMoreButton_Click(object sender, System.EventArgs e)
+    {
+        using (OptionsForm options = new OptionsForm())
+            options.ShowDialog(this);
+    }
+
+    private void ForumGoProLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+    {
+        using (LicenseForm license = new LicenseForm())
+        {
+            license.LicenseManager = _licenseManager;
+            license.ShowDialog(this);
+        }
+    }
+
     /// <summary>
     /// Frees the designer container only on an explicit Dispose call. During finalization, managed
     /// components are skipped and only the base form cleans up.

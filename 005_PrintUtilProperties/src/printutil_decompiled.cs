@@ -7,6 +7,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
+using j = CysaVo.Configuration.ValueDictionary;
 internal sealed class FileHashVerifier
 {
 	internal static string VerifyFileHash(string filePath, string key)
@@ -124,7 +125,7 @@ internal static class Program
 				string copiesDateTagName = dictionary[n.cm(-1470686664)];
 				string dateTimePrintFormat = dictionary[n.cm(-1470686685)];
 				string printer = dictionary[n.cm(-1470686699)];
-				string printMethod = dictionary[n.cm(-1470686486)];
+				dictionary.TryGetValue(n.cm(-1470686486), out string printMethod);
 				int copies;
 				int.TryParse(dictionary[n.cm(-1470686711)], out copies);
 				int from;

@@ -1,9 +1,7 @@
 // Stand-in for the SFTP client class of a library that no registry serves: only the members
 // UploadUtility calls, handing the transfer on to SSH.NET.
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using EnterpriseDT.Net.Ssh;
 using Renci.SshNet;
 
