@@ -32,6 +32,13 @@ public class ComPdfUtilTests
 		Assert.False(util.HasDistiller("Office", "ghostscript"));
 		Assert.True(util.AllowExecute("CysaVoPDF"));
 		Assert.False(util.AllowExecute("Office"));
+		const string forbidden = @"Software\CysaVo\PdfWriter\Printers\Forbidden";
+		using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(forbidden))
+		{
+			key.SetValue("AllowExecute", 0, Microsoft.Win32.RegistryValueKind.DWord);
+		}
+		Assert.False(util.AllowExecute("Forbidden"));
+		Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(forbidden);
 	}
 
 	[Fact]
