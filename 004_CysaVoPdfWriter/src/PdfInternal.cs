@@ -30,7 +30,7 @@ namespace CysaVo.PdfWriter
             /// </summary>
             static Signature()
             {
-                if (GlobalFontSettings.FontResolver == null && Environment.OSVersion.Platform == PlatformID.Unix)
+                if (GlobalFontSettings.FontResolver == null && PdfUtil.IsUnix)
                 {
                     GlobalFontSettings.FontResolver = new FontconfigResolver();
                 }
