@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using Mellator.License;
 using Microsoft.Win32;
 using Xunit;
@@ -36,6 +37,23 @@ public class LicenseTests
 		Assert.Equal("", code);
 		Assert.Equal("", name);
 		Assert.False(new LicenseManager().AllGood());
+	}
+
+	[Theory]
+	[InlineData("FindPage", "FindCloseButton")]
+	[InlineData("ShareMorePage", "ShareCloseButton")]
+	public void EachCloseButtonClosesTheMainWindow(string page, string button)
+	{
+		using (var form = new MainForm())
+		{
+			form.Show();
+			((TabControl)form.Controls.Find("FindTabs", true)[0]).SelectedTab = (TabPage)form.Controls.Find(page, true)[0];
+			Application.DoEvents();
+			((Button)form.Controls.Find(button, true)[0]).PerformClick();
+			Application.DoEvents();
+			Assert.False(form.Visible);
+			Assert.True(form.IsDisposed);
+		}
 	}
 
 	[Fact]

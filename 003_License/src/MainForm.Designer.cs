@@ -77,6 +77,7 @@ sealed partial class MainForm
         this.FindCloseButton.TabIndex = 4;
         this.FindCloseButton.Text = "Close";
         this.FindCloseButton.UseVisualStyleBackColor = true;
+        this.FindCloseButton.Click += new System.EventHandler(this.CloseButton_Click);
         this.ForumPictureBox.Image = Resources2.GetPreviewBitmap();
         this.ForumPictureBox.Location = new System.Drawing.Point(15, 130);
         this.ForumPictureBox.Name = "ForumPictureBox";
@@ -130,6 +131,7 @@ sealed partial class MainForm
         this.ShareCloseButton.TabIndex = 3;
         this.ShareCloseButton.Text = "Close";
         this.ShareCloseButton.UseVisualStyleBackColor = true;
+        this.ShareCloseButton.Click += new System.EventHandler(this.CloseButton_Click);
         this.SaveDialogToPdf.DefaultExt = "pdf";
         this.SaveDialogToPdf.Filter = "PDF files (*.pdf)|*.pdf";
         this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);

@@ -56,6 +56,11 @@ public sealed partial class MainForm : System.Windows.Forms.Form
         }
     }
 
+    private void CloseButton_Click(object sender, System.EventArgs e)
+    {
+        Close();
+    }
+
     /// <summary>
     /// Frees the designer container only on an explicit Dispose call. During finalization, managed
     /// components are skipped and only the base form cleans up.

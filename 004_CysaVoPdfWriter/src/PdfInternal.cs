@@ -25,9 +25,6 @@ namespace CysaVo.PdfWriter
         /// </summary>
         public static class Signature
         {
-            /// <summary>
-            /// Makes the detached PKCS#7 (CMS) signature that PDFsharp embeds.
-            /// </summary>
             static Signature()
             {
                 if (GlobalFontSettings.FontResolver == null && PdfUtil.IsUnix)
@@ -57,6 +54,9 @@ namespace CysaVo.PdfWriter
                 }
             }
 
+            /// <summary>
+            /// Makes the detached PKCS#7 (CMS) signature that PDFsharp embeds.
+            /// </summary>
             internal class Signer : IDigitalSigner
             {
                 readonly AsymmetricKeyParameter key;
