@@ -48,10 +48,12 @@ public class UploadUtilityTests
 		Assert.Equal(File.ReadAllText(local), File.ReadAllText(SshHome + remoteName));
 	}
 
-	[Fact]
-	public void SftpRefusesAHostKeyThatDiffersFromTheKnownOne()
+	[Theory]
+	[InlineData("automatic")]
+	[InlineData("")]
+	public void SftpRefusesAHostKeyThatDiffersFromTheKnownOne(string validation)
 	{
-		var error = Assert.Throws<Exception>(() => Sftp("automatic", "127.0.0.1|" + Servers + "ssh/other_host_key.pub", "password", "", ""));
+		var error = Assert.Throws<Exception>(() => Sftp(validation, "127.0.0.1|" + Servers + "ssh/other_host_key.pub", "password", "", ""));
 		Assert.Contains("hint: Connect", error.Message);
 		Assert.False(File.Exists(SshHome + remoteName));
 	}

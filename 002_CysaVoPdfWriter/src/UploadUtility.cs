@@ -98,10 +98,14 @@ namespace CysaVo.PdfWriter
                 Password = password
             };
             ftpConnection.Connect();
-
-            ftpConnection.UploadFile(localFile, remoteFile);
-
-            ftpConnection.Close(true);
+            try
+            {
+                ftpConnection.UploadFile(localFile, remoteFile);
+            }
+            finally
+            {
+                ftpConnection.Close(true);
+            }
         }
 
         void UploadSFTP(string serverAddress, int serverPort, 
@@ -158,10 +162,10 @@ namespace CysaVo.PdfWriter
                 switch (serverValidationType.ToLower())
                 {
                     case "none":
-                    case "":
                         sftpConnection.ServerValidation = SecureFTPServerValidationType.None;
                         break;
                     case "automatic":
+                    case "":
                         sftpConnection.ServerValidation = SecureFTPServerValidationType.Automatic;
                         break;
                     default:
@@ -210,11 +214,17 @@ namespace CysaVo.PdfWriter
                 exceptionPrefix = "Connect";
                 sftpConnection.Connect();
 
-                exceptionPrefix = "Call UploadFile";
-                sftpConnection.UploadFile(localFile, remoteFile);
+                try
+                {
+                    exceptionPrefix = "Call UploadFile";
+                    sftpConnection.UploadFile(localFile, remoteFile);
 
-                exceptionPrefix = "Close";
-                sftpConnection.Close(true);
+                    exceptionPrefix = "Close";
+                }
+                finally
+                {
+                    sftpConnection.Close(true);
+                }
 
                 exceptionPrefix = "Done";
             }
