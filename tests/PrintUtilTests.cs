@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 /// <summary>
@@ -35,6 +36,23 @@ public class PrintUtilTests
 		Assert.Equal(new[] { 2, 2 }, printed.Select(Helpers.PageCount));
 		var stamp = "Copy tag " + DateTime.Now.ToString("yyyy-MM-dd");
 		Assert.All(printed, pdf => Assert.Equal(2, Helpers.Text(pdf).Split('\n').Count(line => line.Contains(stamp))));
+	}
+
+	[Fact]
+	public void ThePrintDialogOpensForAFirstPageWithoutALastOne()
+	{
+		int from = 1, to = 0;
+		using (var timer = new Timer { Interval = 500 })
+		{
+			timer.Tick += (sender, e) =>
+			{
+				timer.Stop();
+				((Button)Application.OpenForms[Application.OpenForms.Count - 1].AcceptButton).PerformClick();
+			};
+			timer.Start();
+			Assert.NotNull(PrinterHelper.ChoosePrinter("CysaVoPDF", ref from, ref to));
+		}
+		Assert.Equal(1, from);
 	}
 
 	[Fact]

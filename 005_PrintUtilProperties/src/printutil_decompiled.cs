@@ -62,7 +62,7 @@ public sealed class PrinterHelper
 		{
 			printDialog.PrinterSettings.PrintRange = PrintRange.SomePages;
 			printDialog.PrinterSettings.FromPage = r63getFrom;
-			printDialog.PrinterSettings.ToPage = r64getTo;
+			printDialog.PrinterSettings.ToPage = r64getTo > 0 ? r64getTo : printDialog.PrinterSettings.MaximumPage;
 		}
 		bool flag3 = printDialog.ShowDialog() == DialogResult.OK;
 		string result;
@@ -85,6 +85,8 @@ public sealed class PrinterHelper
 		{
 			result = null;
 		}
+		printDialog.Dispose();
+		document.Dispose();
 		return result;
 	}
 	public static bool IsPrinterValid(string r49getPrinter)
