@@ -22,6 +22,7 @@ public sealed class RegistryHelper
         }
 
         string path = RTFDotNETKey.GetValue("PATH", String.Empty).ToString();
+        RTFDotNETKey.Close();
         return path;
     }
 }
