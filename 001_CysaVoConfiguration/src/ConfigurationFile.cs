@@ -218,12 +218,12 @@ namespace CysaVo.Configuration {
 			// Unsectioned values come first so they are not read back into the last section.
 			string contents = "";
 			foreach (var pair in _Values) {
-				contents += string.Format(CultureInfo.CurrentCulture, "{0}={1}" + Environment.NewLine, pair.Key, pair.Value);
+				contents += string.Format(CultureInfo.CurrentCulture, (pair.Value == null ? "{0}" : "{0}={1}") + Environment.NewLine, pair.Key, pair.Value);
 			}
 			foreach (var section in _Sections) {
 				contents += "[" + section.Key + "]" + Environment.NewLine;
 				foreach (var pair in section.Value) {
-					contents += string.Format(CultureInfo.CurrentCulture, "  {0}={1}" + Environment.NewLine, pair.Key, pair.Value);
+					contents += string.Format(CultureInfo.CurrentCulture, (pair.Value == null ? "  {0}" : "  {0}={1}") + Environment.NewLine, pair.Key, pair.Value);
 				}
 				contents += Environment.NewLine;
 			}

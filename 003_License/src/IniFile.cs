@@ -216,15 +216,15 @@ public sealed class IniFile
 
         string content = string.Empty;
         // Common keys are written before any header so that Load returns them to the common
-        // section. A null value is written as "key=", which reloads as "" rather than null.
+        // section. A null value is written as the bare key, which reloads as null.
         foreach (var item in _ComonSection)
-            content += string.Format(CultureInfo.CurrentCulture, "{0}={1}" + Environment.NewLine, item.Key, item.Value);
+            content += string.Format(CultureInfo.CurrentCulture, (item.Value == null ? "{0}" : "{0}={1}") + Environment.NewLine, item.Key, item.Value);
 
         foreach (var section_pair in _SpecialSections)
         {
             content += "[" + section_pair.Key + "]" + Environment.NewLine;
             foreach (var section_item in section_pair.Value)
-                content += string.Format(CultureInfo.CurrentCulture, "{0}={1}" + Environment.NewLine, section_item.Key, section_item.Value);
+                content += string.Format(CultureInfo.CurrentCulture, (section_item.Value == null ? "{0}" : "{0}={1}") + Environment.NewLine, section_item.Key, section_item.Value);
             content += Environment.NewLine;
 
         }
