@@ -7,7 +7,7 @@ using System.IO;
 /// <summary>
 /// Prints image files, one print job a file.
 /// </summary>
-internal static class r
+internal static class ImagePrinter
 {
 	/// <summary>
 	/// Prints each file of inputFiles (split at separator) from page from on (1 = the first), with
@@ -15,7 +15,7 @@ internal static class r
 	/// in dateTimePrintFormat. printMethod "dialog" asks for the printer and pages; any other prints
 	/// directly to printer, or to the default printer when it is empty.
 	/// </summary>
-	internal static void cs(string inputFiles, string copiesDateTagName, string dateTimePrintFormat, string printer, int copies, int from, string printMethod, string separator)
+	internal static void PrintFiles(string inputFiles, string copiesDateTagName, string dateTimePrintFormat, string printer, int copies, int from, string printMethod, string separator)
 	{
 		string[] files = inputFiles.Split(new string[] { separator }, StringSplitOptions.RemoveEmptyEntries);
 		foreach (string file in files)

@@ -7,7 +7,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
-using j = CysaVo.Configuration.ValueDictionary;
+using CysaVo.Configuration;
 internal sealed class FileHashVerifier
 {
 	internal static string VerifyFileHash(string filePath, string key)
@@ -44,40 +44,36 @@ internal sealed class FileHashVerifier
 }
 public sealed class PrinterHelper
 {
-	public static string ChoosePrinter(string r49getPrinter, ref int r63getFrom, ref int r64getTo)
+	public static string ChoosePrinter(string printer, ref int from, ref int to)
 	{
 		PrintDocument document = new PrintDocument();
-		bool flag = !string.IsNullOrWhiteSpace(r49getPrinter);
-		if (flag)
+		if (!string.IsNullOrWhiteSpace(printer))
 		{
-			document.PrinterSettings.PrinterName = r49getPrinter;
+			document.PrinterSettings.PrinterName = printer;
 		}
 		PrintDialog printDialog = new PrintDialog();
 		printDialog.Document = document;
 		printDialog.AllowPrintToFile = false;
 		printDialog.AllowSomePages = true;
 		printDialog.AllowCurrentPage = false;
-		bool flag2 = r63getFrom > 0 || r64getTo > 0;
-		if (flag2)
+		if (from > 0 || to > 0)
 		{
 			printDialog.PrinterSettings.PrintRange = PrintRange.SomePages;
-			printDialog.PrinterSettings.FromPage = r63getFrom;
-			printDialog.PrinterSettings.ToPage = r64getTo > 0 ? r64getTo : printDialog.PrinterSettings.MaximumPage;
+			printDialog.PrinterSettings.FromPage = from;
+			printDialog.PrinterSettings.ToPage = to > 0 ? to : printDialog.PrinterSettings.MaximumPage;
 		}
-		bool flag3 = printDialog.ShowDialog() == DialogResult.OK;
 		string result;
-		if (flag3)
+		if (printDialog.ShowDialog() == DialogResult.OK)
 		{
-			bool flag4 = printDialog.PrinterSettings.PrintRange == PrintRange.SomePages;
-			if (flag4)
+			if (printDialog.PrinterSettings.PrintRange == PrintRange.SomePages)
 			{
-				r63getFrom = printDialog.PrinterSettings.FromPage;
-				r64getTo = printDialog.PrinterSettings.ToPage;
+				from = printDialog.PrinterSettings.FromPage;
+				to = printDialog.PrinterSettings.ToPage;
 			}
 			else
 			{
-				r63getFrom = 0;
-				r64getTo = 0;
+				from = 0;
+				to = 0;
 			}
 			result = document.PrinterSettings.PrinterName;
 		}
@@ -89,10 +85,10 @@ public sealed class PrinterHelper
 		document.Dispose();
 		return result;
 	}
-	public static bool IsPrinterValid(string r49getPrinter)
+	public static bool IsPrinterValid(string printer)
 	{
 		PrintDocument printDocument = new PrintDocument();
-		printDocument.PrinterSettings.PrinterName = r49getPrinter;
+		printDocument.PrinterSettings.PrinterName = printer;
 		return printDocument.PrinterSettings.IsValid;
 	}
 	public static string GetDefaultPrinter()
@@ -104,20 +100,18 @@ public sealed class PrinterHelper
 internal static class Program
 {
 	[STAThread]
-	private static int Main(string[] r15args)
+	private static int Main(string[] args)
 	{
-		j dictionary;
+		ValueDictionary dictionary;
 		string logFile = null;
 		try
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
-			dictionary = m.cc(r15args, false);
-			bool flag = dictionary.ContainsKey(n.cm(-1470686615));
-			if (flag)
+			dictionary = CommandLine.ReadSwitches(args, false);
+			if (dictionary.ContainsKey(n.cm(-1470686615)))
 			{
-				bool flag2 = !dictionary.ContainsKey(n.cm(-1470686627)) || !dictionary.ContainsKey(n.cm(-1470686644)) || !dictionary.ContainsKey(n.cm(-1470686652)) || !dictionary.ContainsKey(n.cm(-1470686664)) || !dictionary.ContainsKey(n.cm(-1470686685)) || !dictionary.ContainsKey(n.cm(-1470686699)) || !dictionary.ContainsKey(n.cm(-1470686711)) || !dictionary.ContainsKey(n.cm(-1470686471));
-				if (flag2)
+				if (!dictionary.ContainsKey(n.cm(-1470686627)) || !dictionary.ContainsKey(n.cm(-1470686644)) || !dictionary.ContainsKey(n.cm(-1470686652)) || !dictionary.ContainsKey(n.cm(-1470686664)) || !dictionary.ContainsKey(n.cm(-1470686685)) || !dictionary.ContainsKey(n.cm(-1470686699)) || !dictionary.ContainsKey(n.cm(-1470686711)) || !dictionary.ContainsKey(n.cm(-1470686471)))
 				{
 					return 1;
 				}
@@ -132,19 +126,17 @@ internal static class Program
 				int.TryParse(dictionary[n.cm(-1470686711)], out copies);
 				int from;
 				int.TryParse(dictionary[n.cm(-1470686471)], out from);
-				r.cs(inputFiles, copiesDateTagName, dateTimePrintFormat, printer, copies, from, printMethod, separator);
+				ImagePrinter.PrintFiles(inputFiles, copiesDateTagName, dateTimePrintFormat, printer, copies, from, printMethod, separator);
 			}
 		}
 		catch (Exception ex)
 		{
 			string text = ex.Message;
-			bool flag3 = ex.InnerException != null;
-			if (flag3)
+			if (ex.InnerException != null)
 			{
 				text = text + Environment.NewLine + Environment.NewLine + ex.InnerException.Message;
 			}
-			bool flag4 = !string.IsNullOrEmpty(logFile);
-			if (flag4)
+			if (!string.IsNullOrEmpty(logFile))
 			{
 				File.WriteAllText(logFile, text);
 			}

@@ -4,14 +4,14 @@ using CysaVo.Configuration;
 /// <summary>
 /// Reads the command line's switches.
 /// </summary>
-internal static class m
+internal static class CommandLine
 {
 	/// <summary>
 	/// Each argument "/name=value", or "/name" alone with an empty value; other arguments are
 	/// skipped and a repeated name keeps its last value. ValueDictionary's names ignore case, which
 	/// is what caseSensitive false asks for.
 	/// </summary>
-	internal static ValueDictionary cc(string[] args, bool caseSensitive)
+	internal static ValueDictionary ReadSwitches(string[] args, bool caseSensitive)
 	{
 		ValueDictionary switches = new ValueDictionary();
 		foreach (string arg in args)
