@@ -70,13 +70,11 @@ namespace CysaVo.Configuration {
 		public void WriteSetting(string section, string name, int value) {
 			// Invariant culture keeps the text readable by ReadSetting regardless of the machine's
 			// locale.
-			var svalue = value.ToString(CultureInfo.InvariantCulture);
-			WriteSetting(section, name, svalue);
+			WriteSetting(section, name, value.ToString(CultureInfo.InvariantCulture));
 		}
 
 		public void WriteSetting(string section, string name, double value) {
-			var svalue = value.ToString(CultureInfo.InvariantCulture);
-			WriteSetting(section, name, svalue);
+			WriteSetting(section, name, value.ToString(CultureInfo.InvariantCulture));
 		}
 
 		/// <summary>

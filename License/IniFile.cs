@@ -16,7 +16,7 @@ public sealed class IniFile
     /// (DefaultEncoding).
     /// </summary>
     Encoding _reader_encoding = null;
-    SettingsSection _ComonSection = new SettingsSection();
+    SettingsSection _CommonSection = new SettingsSection();
     SettingsSectionCollection _SpecialSections = new SettingsSectionCollection();
     Encoding DefaultEncoding = Encoding.Unicode;
     public IniFile()
@@ -35,7 +35,7 @@ public sealed class IniFile
 
     public SettingsSection GetValues()
     {
-        return _ComonSection;
+        return _CommonSection;
     }
 
     public SettingsSectionCollection GetSections()
@@ -71,16 +71,14 @@ public sealed class IniFile
 
     public void SetValue(string section_name, string property_name, int new_value)
     {
-        string new_value2 = new_value.ToString(CultureInfo.InvariantCulture);
-        SetValue(section_name, property_name, new_value2);
+        SetValue(section_name, property_name, new_value.ToString(CultureInfo.InvariantCulture));
     }
 
     public void SetValue(string section_name, string property_name, double new_value)
     {
         // Invariant culture keeps the decimal point, so 1.5 is stored as "1.5" on any locale and
         // reads back through GetDouble.
-        string new_value2 = new_value.ToString(CultureInfo.InvariantCulture);
-        SetValue(section_name, property_name, new_value2);
+        SetValue(section_name, property_name, new_value.ToString(CultureInfo.InvariantCulture));
     }
 
     public string GetValue(string section_name, string property_name, string default_value)
@@ -90,8 +88,7 @@ public sealed class IniFile
         SettingsSection target_section = _SpecialSections[section_name];
         if (!target_section.ContainsKey(property_name))
             return default_value;
-        string ret = target_section[property_name];
-        return ret;
+        return target_section[property_name];
     }
 
     public int GetInt(string section_name, string property_name, int default_value)
@@ -154,7 +151,7 @@ public sealed class IniFile
         // Splits on CRLF or LF, so a lone CR stays in the line. line_number starts at 1 for error
         // messages.
         var lines = content.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
-        SettingsSection add_properties_to = _ComonSection;
+        SettingsSection add_properties_to = _CommonSection;
         foreach (var line_str_with_spaces in lines)
         {
             line_number++;
@@ -217,7 +214,7 @@ public sealed class IniFile
         string content = string.Empty;
         // Common keys are written before any header so that Load returns them to the common
         // section. A null value is written as the bare key, which reloads as null.
-        foreach (var item in _ComonSection)
+        foreach (var item in _CommonSection)
             content += string.Format(CultureInfo.CurrentCulture, (item.Value == null ? "{0}" : "{0}={1}") + Environment.NewLine, item.Key, item.Value);
 
         foreach (var section_pair in _SpecialSections)
@@ -267,7 +264,7 @@ public sealed class IniFile
 
     public void Clear()
     {
-        _ComonSection.Clear();
+        _CommonSection.Clear();
         _SpecialSections.Clear();
     }
 }
