@@ -47,7 +47,7 @@ namespace CysaVo.PdfWriter
             WebClient webClient = new WebClient();
             try
             {
-                if (userName != null && userName != "" && userName != null && userName != "")
+                if (userName != null && userName != "")
                 {
                     webClient.Credentials = new NetworkCredential(userName, password);
                 }
